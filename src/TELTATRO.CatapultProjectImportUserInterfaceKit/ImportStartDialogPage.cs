@@ -145,6 +145,14 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 			}
 			else if (c == _centralButton)
 			{
+				SelectCentralProject();
+			}
+
+			return base.OnControlClicked(c);
+		}
+
+		private void SelectCentralProject()
+		{
 				SelectProjectModel model = new SelectProjectModel();
 
 				System.Windows.Window window = new SelectProjectWindow(model);
@@ -158,9 +166,6 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 
 				RootDialog.PropertyBag.SetProperty(new PropertyPath("attribute/CentralId"), model.SelectedProject.Id);
 				
-			}
-
-			return base.OnControlClicked(c);
 		}
 
 		protected override void OnUpdateUI(Control c)

@@ -39,7 +39,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
             InitializeComponent();
 
             // Note: dividers do not work in designer mode.
-            if (Application.Shared != null)
+            if (TELTATRO.AppKit.Application.Shared != null)
                 WrapInVerticalSplitter(mTable, mBrowser);
         }
 

@@ -81,7 +81,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 					mSaveLog.Enabled = true;
 					Log("Output", S.Get(47, "Import failed."));
 				}
-
+				else
 				CloseDialog ( DialogResult.OK );
 			}
 		}
