@@ -44,7 +44,7 @@ namespace Example
 		static CatapultProject LoadProject(string path)
 		{
 			var project = new CatapultProject();
-			project.Load(new Url(path, UrlParseOptions.None, UriKind.RelativeOrAbsolute));
+			project.Load(new Url(System.IO.Path.GetFullPath(path), UrlParseOptions.None, UriKind.Absolute));
 			return project;
 		}
 
@@ -83,7 +83,7 @@ namespace Example
 				foreach (string file in files)
 				{
 					var importFile = new CatapultImportCatapultProjectFile(project);
-					importFile.Load(new Url(file, UrlParseOptions.None, UriKind.RelativeOrAbsolute));
+					importFile.Load(new Url(System.IO.Path.GetFullPath(file), UrlParseOptions.None, UriKind.Absolute));
 					var controller = new ImporterController(null, Option("--user"), Option("--password"), Option("--git-user"), Option("--git-password"), Option("--cloud"), cloudImports);
 					controllers.Add(controller);
 					controller.RunWithoutUI = true;
