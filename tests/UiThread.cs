@@ -13,19 +13,14 @@ namespace Tests
 	{
 		const int TimeoutMs = 30000;
 		static readonly object sRunLock = new object();
-		static readonly Queue<Waiter> sWaiters = new Queue<Waiter>();
+		static readonly List<Waiter> sWaiters = new List<Waiter>();
 		static readonly HashSet<Form> sHandled = new HashSet<Form>();
 		static readonly List<Exception> sErrors = new List<Exception>();
 		static Control sInvoker;
 
-		class Waiter
-		{
-			public Type Type;
-			public Action<Form> Act;
-			public DateTime Deadline;
-		}
+		class Waiter { public Type Type; public DateTime Deadline; }
 
-		// Runs the action on the UI thread and rethrows what went wrong in it or in the When actions it caused
+		// Runs the action on the UI thread; rethrows what went wrong in it or in the When actions it caused
 		public static void Run(Action action)
 		{
 			lock (sRunLock)
@@ -37,7 +32,7 @@ namespace Tests
 					try { action(); }
 					catch (Exception ex) { failure = ex; }
 					if (sWaiters.Count > 0)
-						sErrors.Add(new TimeoutException("Not shown: " + string.Join(", ", sWaiters.Select(w => w.Type.Name))));
+						sErrors.Add(new TimeoutException("Never shown: " + string.Join(", ", sWaiters.Select(w => w.Type.Name))));
 					sWaiters.Clear();
 					sHandled.Clear();
 				}));
@@ -48,11 +43,31 @@ namespace Tests
 			}
 		}
 
-		// Call inside Run before opening the dialog: runs act on the first visible T not acted on yet. Several
-		// When calls are served in order.
+		// Call inside Run (also inside an act) before the dialog opens: runs act on the first visible T not acted on
+		// yet. When calls for one type are served in order; act may open dialogs that other When calls handle.
 		public static void When<T>(Action<T> act) where T : Form
 		{
-			sWaiters.Enqueue(new Waiter { Type = typeof(T), Act = f => act((T)f), Deadline = DateTime.Now.AddMilliseconds(TimeoutMs) });
+			var waiter = new Waiter { Type = typeof(T), Deadline = DateTime.Now.AddMilliseconds(TimeoutMs) };
+			sWaiters.Add(waiter);
+			// One timer per waiter: a timer does not tick again while its own Tick runs
+			var timer = new System.Windows.Forms.Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				if (!sWaiters.Contains(waiter))
+					timer.Dispose();
+				if (!sWaiters.Contains(waiter) || sWaiters.TakeWhile(w => w != waiter).Any(w => w.Type == waiter.Type))
+					return;
+				sHandled.RemoveWhere(f => f.IsDisposed);
+				T form = System.Windows.Forms.Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !sHandled.Contains(f));
+				if (form == null)
+					return;
+				sWaiters.Remove(waiter);
+				sHandled.Add(form);
+				timer.Dispose();
+				try { act(form); }
+				catch (Exception ex) { Fail(ex); }
+			};
+			timer.Start();
 		}
 
 		static void Start()
@@ -66,10 +81,15 @@ namespace Tests
 				System.Windows.Forms.Application.ThreadException += (s, e) => Fail(e.Exception);
 				sInvoker = new Control();
 				sInvoker.CreateControl();
-				IntPtr handle = sInvoker.Handle;
-				var timer = new System.Windows.Forms.Timer { Interval = 50 };
-				timer.Tick += (s, e) => Poll();
-				timer.Start();
+				var watchdog = new System.Windows.Forms.Timer { Interval = 100 };
+				watchdog.Tick += (s, e) =>
+				{
+					if (sErrors.Count > 0)
+						CloseAll();
+					else if (sWaiters.FirstOrDefault(w => DateTime.Now > w.Deadline) is Waiter late)
+						Fail(new TimeoutException(late.Type.Name + " was not shown within " + TimeoutMs / 1000 + " s"));
+				};
+				watchdog.Start();
 				ready.Set();
 				System.Windows.Forms.Application.Run();
 			});
@@ -79,28 +99,7 @@ namespace Tests
 			ready.WaitOne();
 		}
 
-		static void Poll()
-		{
-			if (sErrors.Count > 0)
-				CloseAll();
-			if (sWaiters.Count == 0)
-				return;
-			Waiter waiter = sWaiters.Peek();
-			sHandled.RemoveWhere(f => f.IsDisposed);
-			Form form = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => waiter.Type.IsInstanceOfType(f) && f.Visible && !sHandled.Contains(f));
-			if (form == null)
-			{
-				if (DateTime.Now > waiter.Deadline)
-					Fail(new TimeoutException(waiter.Type.Name + " was not shown within " + TimeoutMs / 1000 + " s"));
-				return;
-			}
-			sWaiters.Dequeue();
-			sHandled.Add(form);
-			try { waiter.Act(form); }
-			catch (Exception ex) { Fail(ex); }
-		}
-
-		// Records the failure and closes every open window (again on each tick, for windows that refuse at first)
+		// Records the failure and closes every open window (again on each watchdog tick, for windows that refuse)
 		static void Fail(Exception ex)
 		{
 			sErrors.Add(ex);
@@ -111,12 +110,10 @@ namespace Tests
 		static void CloseAll()
 		{
 			foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.TopLevel).Reverse().ToList())
-			{
 				if (form.Modal)
 					form.DialogResult = DialogResult.Cancel;
 				else
 					form.Close();
-			}
 		}
 	}
 }

@@ -64,11 +64,7 @@ namespace TELTATRO.AppKit
 			set
 			{
 				if (string.IsNullOrEmpty(value) || value == "about:blank")
-				{
-					mUrl = "about:blank";
-					mDocumentText = "";
-					mText.Text = "";
-				}
+					DocumentText = "";
 				else
 					Navigate(value);
 			}

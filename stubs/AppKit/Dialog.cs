@@ -110,9 +110,7 @@ namespace TELTATRO.AppKit
 			}
 		}
 
-		//
 		// Hooks
-		//
 		public virtual void InitLocalizedStrings() { }
 		protected virtual void OnDialogInit(EventArgs e) => LoadControls(this);
 		protected virtual void OnDialogVisible(EventArgs e) { }
@@ -149,9 +147,7 @@ namespace TELTATRO.AppKit
 			return !e.Cancel;
 		}
 
-		//
 		// Running
-		//
 		public DialogResult Run(Control owner)
 		{
 			mCaller = owner;
@@ -169,18 +165,26 @@ namespace TELTATRO.AppKit
 			WireTree(this, this);
 			UpdateUITree(null);
 
+			// Bound controls write to the bag as they change: a dialog that is not accepted puts the old values back
+			PropertyBag bag = PropertyBag;
+			Dictionary<string, object> saved = bag.Names.ToDictionary(name => name, name => bag[name]);
 			Form ownerForm = owner?.TopLevelControl as Form ?? ActiveDialog;
 			lock (sRunning)
 				sRunning.Add(this);
+			DialogResult result;
 			try
 			{
-				return ownerForm != null && ownerForm != this && ownerForm.Visible ? ShowDialog(ownerForm) : ShowDialog();
+				result = ownerForm != null && ownerForm != this && ownerForm.Visible ? ShowDialog(ownerForm) : ShowDialog();
 			}
 			finally
 			{
 				lock (sRunning)
 					sRunning.Remove(this);
 			}
+			if (result != DialogResult.OK)
+				foreach (string name in bag.Names.ToList())
+					bag[name] = saved.TryGetValue(name, out object value) ? value : null;
+			return result;
 		}
 
 		protected override void OnShown(EventArgs e)
@@ -296,9 +300,7 @@ namespace TELTATRO.AppKit
 			}
 		}
 
-		//
 		// Events of the controls
-		//
 		static void WireTree(Control parent, Dialog owner)
 		{
 			if (owner.mWired.Add(parent))
@@ -321,9 +323,6 @@ namespace TELTATRO.AppKit
 					break;
 				case CheckBox check:
 					check.CheckedChanged += (s, e) => OnValueChanged(check);
-					break;
-				case RadioButton radio:
-					radio.CheckedChanged += (s, e) => OnValueChanged(radio);
 					break;
 				case ComboBox combo:
 					combo.TextChanged += (s, e) => OnValueChanged(combo);
@@ -393,9 +392,7 @@ namespace TELTATRO.AppKit
 			OnUpdateUI(c);
 		}
 
-		//
 		// Bound controls
-		//
 		static object GetControlProperty(Control c, string name)
 		{
 			return sControlProperties.TryGetValue(c, out Dictionary<string, object> properties) && properties.TryGetValue(name, out object value) ? value : null;
@@ -416,7 +413,6 @@ namespace TELTATRO.AppKit
 			switch (c)
 			{
 				case CheckBox check: return check.Checked;
-				case RadioButton radio: return radio.Checked;
 				case TextBoxBase _:
 				case ComboBox _: return c.Text;
 			}
@@ -429,7 +425,6 @@ namespace TELTATRO.AppKit
 			switch (c)
 			{
 				case CheckBox check: check.Checked = Value.GetBooleanValue(value, false); return;
-				case RadioButton radio: radio.Checked = Value.GetBooleanValue(value, false); return;
 				case TextBoxBase _:
 				case ComboBox _: c.Text = Convert.ToString(value); return;
 			}
@@ -506,9 +501,7 @@ namespace TELTATRO.AppKit
 			OnUpdateUI(c);
 		}
 
-		//
 		// UI helpers
-		//
 		public void UpdateUI() => OnUpdateUI(null);
 
 		public void UpdateUITree(Control c)
@@ -540,7 +533,10 @@ namespace TELTATRO.AppKit
 		{
 			mCancelCloses = true;
 			if (CancelButton is Control cancel)
+			{
 				cancel.Text = "Close";
+				cancel.Enabled = true;
+			}
 		}
 
 		public void SetProgress(int value, int max)
@@ -634,11 +630,6 @@ namespace TELTATRO.AppKit
 					combo.Items.AddRange(items.Cast<object>().ToArray());
 					if (combo.DropDownStyle != ComboBoxStyle.DropDownList)
 						combo.Text = text;
-					break;
-				case ListBox list:
-					if (clear)
-						list.Items.Clear();
-					list.Items.AddRange(items.Cast<object>().ToArray());
 					break;
 				case TextBox box:
 					// A text box offers the list as completions

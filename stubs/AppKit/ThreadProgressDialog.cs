@@ -83,34 +83,26 @@ namespace TELTATRO.AppKit
 			this.mProgress = new System.Windows.Forms.ProgressBar();
 			this.mCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
-			//
 			// mStatus
-			//
 			this.mStatus.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.mStatus.AutoEllipsis = true;
 			this.mStatus.Location = new System.Drawing.Point(12, 12);
 			this.mStatus.Name = "mStatus";
 			this.mStatus.Size = new System.Drawing.Size(356, 18);
 			this.mStatus.Text = "Please wait...";
-			//
 			// mProgress
-			//
 			this.mProgress.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.mProgress.Location = new System.Drawing.Point(12, 36);
 			this.mProgress.Name = "mProgress";
 			this.mProgress.Size = new System.Drawing.Size(356, 16);
-			//
 			// mCancel
-			//
 			this.mCancel.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.mCancel.Location = new System.Drawing.Point(288, 68);
 			this.mCancel.Name = "mCancel";
 			this.mCancel.Size = new System.Drawing.Size(80, 23);
 			this.mCancel.TabIndex = 0;
 			this.mCancel.Text = "Cancel";
-			//
 			// ThreadProgressDialog
-			//
 			this.CancelButton = this.mCancel;
 			this.ClientSize = new System.Drawing.Size(380, 102);
 			this.Controls.Add(this.mStatus);

@@ -81,16 +81,12 @@ namespace TELTATRO.AppKit
 			this.mOK = new System.Windows.Forms.Button();
 			this.mCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
-			//
 			// mMessage
-			//
 			this.mMessage.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.mMessage.Location = new System.Drawing.Point(12, 12);
 			this.mMessage.Name = "mMessage";
 			this.mMessage.Size = new System.Drawing.Size(256, 40);
-			//
 			// mOK
-			//
 			this.mOK.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.mOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.mOK.Location = new System.Drawing.Point(108, 62);
@@ -98,9 +94,7 @@ namespace TELTATRO.AppKit
 			this.mOK.Size = new System.Drawing.Size(76, 23);
 			this.mOK.TabIndex = 0;
 			this.mOK.Text = "OK";
-			//
 			// mCancel
-			//
 			this.mCancel.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.mCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.mCancel.Location = new System.Drawing.Point(192, 62);
@@ -108,9 +102,7 @@ namespace TELTATRO.AppKit
 			this.mCancel.Size = new System.Drawing.Size(76, 23);
 			this.mCancel.TabIndex = 1;
 			this.mCancel.Text = "Cancel";
-			//
 			// UserAssistentBox
-			//
 			this.AcceptButton = this.mOK;
 			this.ClientSize = new System.Drawing.Size(280, 96);
 			this.Controls.Add(this.mMessage);

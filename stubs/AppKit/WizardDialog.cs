@@ -60,6 +60,7 @@ namespace TELTATRO.AppKit
 			page.TopLevel = false;
 			page.FormBorderStyle = FormBorderStyle.None;
 			page.MinimumSize = Size.Empty;
+			page.SizeGripStyle = SizeGripStyle.Hide;
 			page.Dock = DockStyle.Fill;
 			page.Visible = false;
 			mPages.Add(page);
@@ -141,9 +142,18 @@ namespace TELTATRO.AppKit
 				mCurrent.Visible = false;
 			mCurrent = page;
 			mNextPage = null;
-			page.Visible = true;
+			// Before the wizard is shown the page waits for OnShown: a page window made earlier would stay disabled
+			// by the modal loop under Mono
+			page.Visible = Visible;
 			page.ActivatePage();
 			UpdateButtons();
+		}
+
+		protected override void OnShown(EventArgs e)
+		{
+			if (mCurrent != null)
+				mCurrent.Visible = true;
+			base.OnShown(e);
 		}
 
 		void UpdateButtons()
@@ -167,37 +177,27 @@ namespace TELTATRO.AppKit
 			this.mHeaderPanel.SuspendLayout();
 			this.mButtonPanel.SuspendLayout();
 			this.SuspendLayout();
-			//
 			// mHeaderPanel
-			//
 			this.mHeaderPanel.BackColor = System.Drawing.Color.White;
 			this.mHeaderPanel.Controls.Add(this.mSubheading);
 			this.mHeaderPanel.Controls.Add(this.mHeading);
 			this.mHeaderPanel.Dock = System.Windows.Forms.DockStyle.Top;
 			this.mHeaderPanel.Name = "mHeaderPanel";
 			this.mHeaderPanel.Size = new System.Drawing.Size(520, 56);
-			//
 			// mHeading
-			//
 			this.mHeading.AutoSize = true;
 			this.mHeading.Font = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont, System.Drawing.FontStyle.Bold);
 			this.mHeading.Location = new System.Drawing.Point(12, 10);
 			this.mHeading.Name = "mHeading";
-			//
 			// mSubheading
-			//
 			this.mSubheading.AutoSize = true;
 			this.mSubheading.Location = new System.Drawing.Point(24, 32);
 			this.mSubheading.Name = "mSubheading";
-			//
 			// mPagePanel
-			//
 			this.mPagePanel.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.mPagePanel.Name = "mPagePanel";
 			this.mPagePanel.Padding = new System.Windows.Forms.Padding(4);
-			//
 			// mButtonPanel
-			//
 			this.mButtonPanel.Controls.Add(this.mShowCheckBox);
 			this.mButtonPanel.Controls.Add(this.mBack);
 			this.mButtonPanel.Controls.Add(this.mNext);
@@ -206,53 +206,41 @@ namespace TELTATRO.AppKit
 			this.mButtonPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
 			this.mButtonPanel.Name = "mButtonPanel";
 			this.mButtonPanel.Size = new System.Drawing.Size(520, 44);
-			//
 			// mShowCheckBox
-			//
 			this.mShowCheckBox.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.mShowCheckBox.AutoSize = true;
 			this.mShowCheckBox.Location = new System.Drawing.Point(12, 14);
 			this.mShowCheckBox.Name = "mShowCheckBox";
 			this.mShowCheckBox.Text = "Show at startup";
-			//
 			// mBack
-			//
 			this.mBack.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.mBack.Location = new System.Drawing.Point(172, 10);
 			this.mBack.Name = "mBack";
 			this.mBack.Size = new System.Drawing.Size(80, 23);
 			this.mBack.TabIndex = 1;
 			this.mBack.Text = "< Back";
-			//
 			// mNext
-			//
 			this.mNext.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.mNext.Location = new System.Drawing.Point(256, 10);
 			this.mNext.Name = "mNext";
 			this.mNext.Size = new System.Drawing.Size(80, 23);
 			this.mNext.TabIndex = 2;
 			this.mNext.Text = "Next >";
-			//
 			// mFinish
-			//
 			this.mFinish.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.mFinish.Location = new System.Drawing.Point(344, 10);
 			this.mFinish.Name = "mFinish";
 			this.mFinish.Size = new System.Drawing.Size(80, 23);
 			this.mFinish.TabIndex = 3;
 			this.mFinish.Text = "Finish";
-			//
 			// mCancel
-			//
 			this.mCancel.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.mCancel.Location = new System.Drawing.Point(428, 10);
 			this.mCancel.Name = "mCancel";
 			this.mCancel.Size = new System.Drawing.Size(80, 23);
 			this.mCancel.TabIndex = 4;
 			this.mCancel.Text = "Cancel";
-			//
 			// WizardDialog
-			//
 			this.AcceptButton = this.mFinish;
 			this.CancelButton = this.mCancel;
 			this.ClientSize = new System.Drawing.Size(520, 400);

@@ -11,8 +11,8 @@ namespace TELTATRO.XmlConditionsUserInterfaceKit
 {
 	public class ConditionTagTable : DataGridView
 	{
-		public const string Include = "include";
-		public const string Exclude = "exclude";
+		private const string Include = "include";
+		private const string Exclude = "exclude";
 
 		private DataGridViewTextBoxColumn mTagColumn;
 		private DataGridViewComboBoxColumn mConditionColumn;
@@ -80,11 +80,8 @@ namespace TELTATRO.XmlConditionsUserInterfaceKit
 		{
 			StringList tInclude = new StringList(',');
 			StringList tExclude = new StringList(',');
-			if (!string.IsNullOrWhiteSpace(expression))
-				ConditionApplyer.Parse(expression, tInclude, tExclude);
-			EndEdit();
-			mBulk++;
-			try
+			ConditionApplyer.Parse(expression, tInclude, tExclude);
+			ChangeRows(() =>
 			{
 				foreach (string tTag in tInclude)
 					FindOrAddRow(tTag);
@@ -96,27 +93,28 @@ namespace TELTATRO.XmlConditionsUserInterfaceKit
 					tRow.Cells["Condition"].Value = tInclude.Contains(tTag, StringComparer.OrdinalIgnoreCase) ? Include
 						: tExclude.Contains(tTag, StringComparer.OrdinalIgnoreCase) ? Exclude : "";
 				}
-			}
-			finally
-			{
-				mBulk--;
-			}
-			ExpressionChanged?.Invoke(this, EventArgs.Empty);
+			});
 		}
 
 		// One row per tag, with no condition
 		internal void LoadTags(StringList tags)
 		{
+			ChangeRows(() =>
+			{
+				Rows.Clear();
+				foreach (string tTag in tags ?? new StringList(','))
+					FindOrAddRow(tTag);
+			});
+		}
+
+		// Changes many rows and tells of the expression once
+		private void ChangeRows(Action change)
+		{
 			EndEdit();
 			mBulk++;
 			try
 			{
-				Rows.Clear();
-				if (tags != null)
-				{
-					foreach (string tTag in tags)
-						FindOrAddRow(tTag);
-				}
+				change();
 			}
 			finally
 			{

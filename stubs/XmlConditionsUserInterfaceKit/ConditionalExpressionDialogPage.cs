@@ -10,10 +10,13 @@ namespace TELTATRO.XmlConditionsUserInterfaceKit
 {
 	public class ConditionalExpressionDialogPage : Dialog
 	{
+		private const string ExpressionProperty = "attribute_ConditionTagExpression";
+
 		private ConditionTagTableWrapper mTable;
 		private ExpressionDualDisplayPanel mDisplayPanel;
 		private Button mOK;
 		private Button mCancel;
+		private object mInitialExpression;
 
 		public ConditionalExpressionDialogPage()
 		{
@@ -121,7 +124,8 @@ namespace TELTATRO.XmlConditionsUserInterfaceKit
 		protected override void OnDialogInit(EventArgs e)
 		{
 			base.OnDialogInit(e);
-			SetControlProperty(mTable, "sync", "attribute_ConditionTagExpression");
+			mInitialExpression = RootDialog.PropertyBag[ExpressionProperty];
+			SetControlProperty(mTable, "sync", ExpressionProperty);
 			mDisplayPanel.ExpressionString = mTable.Value;
 		}
 
@@ -129,6 +133,14 @@ namespace TELTATRO.XmlConditionsUserInterfaceKit
 		{
 			mTable.Inner.EndEdit();
 			base.OnAcceptInput(e);
+		}
+
+		// The binding writes each change to the bag at once: a cancelled dialog puts the old expression back
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			if (DialogResult != DialogResult.OK)
+				RootDialog.PropertyBag[ExpressionProperty] = mInitialExpression;
+			base.OnFormClosed(e);
 		}
 
 		protected override void OnUpdateUI(Control c)
