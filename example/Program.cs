@@ -51,7 +51,8 @@ namespace Example
 		// The editor's Project > Import menu: the wizard on the current project, a given source as the recent project.
 		public static bool RunWizard(string target, string source)
 		{
-			var recent = source == null ? new UrlList() : new UrlList(source, '|');
+			// A source on the command line is relative to the working folder (in Source, relative means to Project/Imports)
+			var recent = source == null ? new UrlList() : new UrlList(System.IO.Path.GetFullPath(source), '|');
 			Application.Shared = new Application { PrimaryEditor = new ProjectEditor(LoadProject(target), recent) };
 			using (var wizard = new ImportWizardDialog())
 			{

@@ -1,0 +1,64 @@
+// Confirm Overwrite Documents, opened as the application opens it: which changed documents to keep.
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TELTATRO.AppKit;
+using TELTATRO.CatapultProjectImportUserInterfaceKit;
+using TELTATRO.CatapultProjectKit;
+using TELTATRO.CoreKit;
+using Xunit;
+
+namespace Tests
+{
+	public class ConfirmDeleteTests : IDisposable
+	{
+		readonly Projects mDisk = new Projects();
+
+		public void Dispose() => mDisk.Dispose();
+
+		static Url U(string path) => new Url(path, UrlParseOptions.None, UriKind.Absolute);
+
+		[Fact]
+		public void ListsPreviewsAndKeepsTheUncheckedDocuments()
+		{
+			var project = new CatapultProject();
+			project.Load(U(mDisk.Project("p")));
+			TELTATRO.AppKit.Application.Shared = new TELTATRO.AppKit.Application { PrimaryEditor = new ProjectEditor(project, new UrlList()) };
+			var docs = new UrlTimeStampList();
+			foreach (string file in new[] { "p/Content/T/a.htm", "p/Content/s.css" })
+				docs.Add(new UrlTimeStamp(U(mDisk.Write(file, "<p>" + file + "</p>"))));
+			File.SetLastWriteTime(mDisk.PathOf("p/Content/s.css"), new DateTime(2020, 1, 2, 3, 4, 5));
+
+			ConfirmDeleteDialog Run(Action<ConfirmDeleteDialog> act)
+			{
+				var dialog = new ConfirmDeleteDialog { OutUrls = docs, ProjectRoot = project.BaseUrl };
+				UiThread.Run(() => { UiThread.When(act); dialog.Run(null); });
+				return dialog;
+			}
+
+			ConfirmDeleteDialog ok = Run(d =>
+			{
+				var table = (DataGridView)d.Controls.Find("mTable", true)[0];
+				var preview = (CustomWebBrowser)d.Controls.Find("mBrowser", true)[0];
+				Assert.Equal("Confirm Overwrite Documents", d.Text);
+				Assert.StartsWith("Some previously imported documents have been changed, do you want to overwrite these?", d.Controls.Find("label1", true)[0].Text);
+				Assert.IsType<SplitContainer>(table.Parent.Parent);
+				Assert.Equal(new[] { "Overwrite", "File", "Modified Date", "Type", "Folder" }, table.Columns.Cast<DataGridViewColumn>().Take(5).Select(c => c.HeaderText));
+				Assert.Equal(new[] { "False|a.htm|" + File.GetLastWriteTime(mDisk.PathOf("p/Content/T/a.htm")) + "|htm|Content/T", "False|s.css|" + new DateTime(2020, 1, 2, 3, 4, 5) + "|css|Content" },
+					table.Rows.Cast<DataGridViewRow>().Select(r => string.Join("|", r.Cells.Cast<DataGridViewCell>().Take(5).Select(c => c.Value))));
+				table.ClearSelection();
+				Assert.Equal("no selection", preview.ShownText);
+				table.Rows[1].Selected = true;
+				Assert.Equal("no preview", preview.ShownText);
+				table.ClearSelection();
+				table.Rows[0].Selected = true;
+				Assert.Equal("<p>p/Content/T/a.htm</p>", preview.ShownText);
+				table.Rows[0].Cells["Overwrite"].Value = true;
+				((Button)d.AcceptButton).PerformClick();
+			});
+			Assert.Equal(new[] { "s.css" }, ok.FilesToKeep.Select(u => u.Name));
+			Assert.Empty(Run(d => ((Button)d.CancelButton).PerformClick()).FilesToKeep);
+		}
+	}
+}
