@@ -1,5 +1,9 @@
 // Stand-in for the host application (TELTATRO.AppKit.Application) and its editor: the project open in the
 // editor, its recent projects, and the documents the editor was asked to open. The build has no editor.
+// The application watches the current project's folder and tells the open dialogs of files changed on disk.
+using System;
+using System.IO;
+using System.Linq;
 using TELTATRO.CatapultProjectKit;
 using TELTATRO.CoreKit;
 
@@ -7,9 +11,66 @@ namespace TELTATRO.AppKit
 {
 	public class Application
 	{
-		public static Application Shared { get; set; }
+		static Application sShared;
+		ProjectEditor mPrimaryEditor;
+		FileSystemWatcher mWatcher;
 
-		public ProjectEditor PrimaryEditor { get; set; }
+		// A replaced application stops watching
+		public static Application Shared
+		{
+			get { return sShared; }
+			set
+			{
+				if (sShared != value)
+					sShared?.Watch(null);
+				sShared = value;
+			}
+		}
+
+		public ProjectEditor PrimaryEditor
+		{
+			get { return mPrimaryEditor; }
+			set
+			{
+				mPrimaryEditor = value;
+				Watch(value?.ProjectSourceUrl);
+			}
+		}
+
+		// Watches the folder of the project file (Mono: inotify; its managed polling watcher gives wrong paths)
+		void Watch(IUrl projectFile)
+		{
+			mWatcher?.Dispose();
+			mWatcher = null;
+			string folder = projectFile?.ToFolder().ToFileSystemPath();
+			if (folder == null || !Directory.Exists(folder))
+				return;
+			mWatcher = new FileSystemWatcher(folder) { IncludeSubdirectories = true };
+			mWatcher.Changed += OnFileSystemChanged;
+			mWatcher.Created += OnFileSystemChanged;
+			mWatcher.Deleted += OnFileSystemChanged;
+			mWatcher.Renamed += OnFileSystemChanged;
+			mWatcher.EnableRaisingEvents = true;
+		}
+
+		// Raised on the watcher's thread: the open top-level dialogs hear of it on the UI thread of the running ones
+		void OnFileSystemChanged(object sender, FileSystemEventArgs e)
+		{
+			Dialog running = Dialog.ActiveDialog;
+			try
+			{
+				running?.BeginInvoke(new Action(() =>
+				{
+					foreach (Dialog dialog in System.Windows.Forms.Application.OpenForms.OfType<Dialog>().Where(d => d.TopLevel).ToList())
+						if (!dialog.IsDisposed)
+							dialog.OnFileSystemChangedOutside(e);
+				}));
+			}
+			catch (InvalidOperationException)
+			{
+				// closed meanwhile
+			}
+		}
 	}
 
 	public class ProjectEditor

@@ -61,6 +61,7 @@ namespace TELTATRO.AppKit
 		readonly object mProgressLock = new object();
 		int mProgressValue;
 		int mProgressMax;
+		readonly Dictionary<ProgressBar, int[]> mPendingBars = new Dictionary<ProgressBar, int[]>();
 
 		public Dialog()
 		{
@@ -562,14 +563,29 @@ namespace TELTATRO.AppKit
 			SetBar(ProgressBar, value, max);
 		}
 
+		// A worker's updates are coalesced: one pending update per bar showing the latest values, so that a fast job
+		// does not flood the UI thread (which then could neither paint nor take the Cancel click)
 		void SetBar(ProgressBar bar, int value, int max)
 		{
 			if (bar == null)
 				return;
+			lock (mPendingBars)
+			{
+				bool posted = mPendingBars.ContainsKey(bar);
+				mPendingBars[bar] = new[] { value, max };
+				if (posted)
+					return;
+			}
 			RunOnUi(() =>
 			{
-				bar.Maximum = Math.Max(0, max);
-				bar.Value = Math.Max(0, Math.Min(value, bar.Maximum));
+				int[] latest;
+				lock (mPendingBars)
+				{
+					latest = mPendingBars[bar];
+					mPendingBars.Remove(bar);
+				}
+				bar.Maximum = Math.Max(0, latest[1]);
+				bar.Value = Math.Max(0, Math.Min(latest[0], bar.Maximum));
 			});
 		}
 

@@ -112,7 +112,14 @@ namespace TELTATRO.CatapultProjectKit
 			foreach (IUrl set in FileSystem.Shared.CollectFiles(ProjectDataFolder.AddFolder("ConditionTagSets"), "*.flcts"))
 			{
 				var doc = new XmlDocument();
-				doc.Load(set.ToFileSystemPath());
+				try
+				{
+					doc.Load(set.ToFileSystemPath());
+				}
+				catch (Exception e) when (e is XmlException || e is IOException)
+				{
+					continue; // a set being written (or broken) has no tags for now
+				}
 				foreach (XmlElement tag in doc.GetElementsByTagName("ConditionTag"))
 					tags.Add(set.GetFileName() + "." + tag.GetAttribute("Name"));
 			}
