@@ -16,7 +16,6 @@ namespace TELTATRO.XmlConditionsUserInterfaceKit
 		private ExpressionDualDisplayPanel mDisplayPanel;
 		private Button mOK;
 		private Button mCancel;
-		private object mInitialExpression;
 
 		public ConditionalExpressionDialogPage()
 		{
@@ -124,7 +123,6 @@ namespace TELTATRO.XmlConditionsUserInterfaceKit
 		protected override void OnDialogInit(EventArgs e)
 		{
 			base.OnDialogInit(e);
-			mInitialExpression = RootDialog.PropertyBag[ExpressionProperty];
 			SetControlProperty(mTable, "sync", ExpressionProperty);
 			mDisplayPanel.ExpressionString = mTable.Value;
 		}
@@ -133,14 +131,6 @@ namespace TELTATRO.XmlConditionsUserInterfaceKit
 		{
 			mTable.Inner.EndEdit();
 			base.OnAcceptInput(e);
-		}
-
-		// The binding writes each change to the bag at once: a cancelled dialog puts the old expression back
-		protected override void OnFormClosed(FormClosedEventArgs e)
-		{
-			if (DialogResult != DialogResult.OK)
-				RootDialog.PropertyBag[ExpressionProperty] = mInitialExpression;
-			base.OnFormClosed(e);
 		}
 
 		protected override void OnUpdateUI(Control c)
