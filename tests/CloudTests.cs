@@ -16,21 +16,11 @@ namespace Tests
 
 		int Reimport(out string log, params string[] importFiles)
 		{
-			TextWriter console = Console.Out;
-			var output = new StringWriter();
-			Console.SetOut(output);
-			try
-			{
-				var args = new System.Collections.Generic.List<string> { "--reimport", mDisk.PathOf("dst/dst.flprj") };
-				args.AddRange(importFiles);
-				args.AddRange(new[] { "--cloud", mDisk.PathOf("cloud"), "--user", "author", "--password", "secret" });
-				return Example.Program.Main(args.ToArray());
-			}
-			finally
-			{
-				Console.SetOut(console);
-				log = output.ToString();
-			}
+			var args = new System.Collections.Generic.List<string> { "--reimport", mDisk.PathOf("dst/dst.flprj") };
+			args.AddRange(importFiles);
+			args.AddRange(new[] { "--cloud", mDisk.PathOf("cloud"), "--user", "author", "--password", "secret" });
+			log = Projects.RunExample(out int exitCode, args.ToArray());
+			return exitCode;
 		}
 
 		string CloudImportFile(string name, long id)

@@ -1,5 +1,5 @@
 // Import conditions: the Options page's Edit... (the condition kit's dialog on the source's tags) and the kit's
-// Import Conditions dialog as the application opens it (project, bag, the editor, file changes on disk).
+// Import Conditions dialog as the application opens it (the example's --conditions: the editor, file changes on disk).
 using System;
 using System.IO;
 using System.Linq;
@@ -12,7 +12,6 @@ using TELTATRO.CoreKit;
 using TELTATRO.XmlConditionsKit;
 using TELTATRO.XmlConditionsUserInterfaceKit;
 using Xunit;
-using Application = TELTATRO.AppKit.Application;
 
 namespace Tests
 {
@@ -24,13 +23,6 @@ namespace Tests
 
 		void Set(string project, string set, params string[] tags) => mDisk.Write(project + "/Project/ConditionTagSets/" + set + ".flcts",
 			"<CatapultConditionTagSet>" + string.Concat(tags.Select(t => "<ConditionTag Name=\"" + t + "\" />")) + "</CatapultConditionTagSet>");
-
-		CatapultProject Load(string name)
-		{
-			var project = new CatapultProject();
-			project.Load(new Url(mDisk.PathOf(name + "/" + name + ".flprj"), UrlParseOptions.None, UriKind.Absolute));
-			return project;
-		}
 
 		static T Find<T>(Control root, string name) where T : Control => (T)root.Controls.Find(name, true)[0];
 		static void Click(Control root, string name) => Find<Button>(root, name).PerformClick();
@@ -126,25 +118,17 @@ namespace Tests
 			Assert.Equal("No source project has been selected.", messages[2]);
 		}
 
-		// Import Conditions as the application opens it: on the editor's project, the expression in a bag
-		string RunImportConditions(string expression, Action<ConditionalExpressionDialog> act, out string dialogExpression)
+		// Import Conditions as the application opens it (the example's --conditions); returns what the example printed
+		string RunImportConditions(string expression, Action<ConditionalExpressionDialog> act)
 		{
-			CatapultProject project = Load("p");
-			var bag = new PropertyBag('_');
-			bag["attribute_ConditionTagExpression"] = expression;
-			string result = null;
+			string output = null;
 			UiThread.Run(() =>
 			{
-				Application.Shared = new Application { PrimaryEditor = new ProjectEditor(project, new UrlList()) };
-				using (var d = new ConditionalExpressionDialog { Project = project, PropertyBag = bag })
-				{
-					UiThread.When(act);
-					Assert.Equal(DialogResult.OK, d.Run(null));
-					result = d.Expression;
-				}
+				UiThread.When(act);
+				output = Projects.RunExample(out int exitCode, "--conditions", mDisk.PathOf("p/p.flprj"), expression);
+				Assert.Equal(0, exitCode);
 			});
-			dialogExpression = result;
-			return bag.GetString("attribute_ConditionTagExpression");
+			return output;
 		}
 
 		[Fact]
@@ -153,18 +137,16 @@ namespace Tests
 			mDisk.Project("p");
 			Set("p", "Default", "Print", "Web");
 			Set("p", "Release", "Beta");
-			string bag = RunImportConditions("include[Default.Print]", d =>
+			string output = RunImportConditions("include[Default.Print]", d =>
 			{
 				Assert.Equal("Default.Print=include Default.Web= Release.Beta=", Rows(Table(d)));
 				Pick(d, "Release.Beta", "exclude");
 				Assert.Equal("include[Default.Print], exclude[Release.Beta]", Find<ExpressionDualDisplayPanel>(d, "mDisplayPanel").ExpressionString);
 				Assert.True(Find<Button>(d, "mEdit").Enabled);
 				Click(d, "mEdit");
-				Assert.Equal(mDisk.PathOf("p/Project/ConditionTagSets/Release.flcts"), Application.Shared.PrimaryEditor.OpenedDocuments.Single().ToString());
 				Click(d, "mOK");
-			}, out string expression);
-			Assert.Equal("include[Default.Print], exclude[Release.Beta]", bag);
-			Assert.Equal(bag, expression);
+			});
+			Assert.Equal("Opened " + mDisk.PathOf("p/Project/ConditionTagSets/Release.flcts") + "\nExpression: include[Default.Print], exclude[Release.Beta]\n", output);
 		}
 
 		[Fact]
@@ -172,7 +154,7 @@ namespace Tests
 		{
 			mDisk.Project("p");
 			Set("p", "Release");
-			string bag = RunImportConditions("", d =>
+			string output = RunImportConditions("", d =>
 			{
 				Assert.False(Find<Button>(d, "mEdit").Enabled);
 				Set("p", "Release", "Beta");
@@ -182,8 +164,8 @@ namespace Tests
 				Set("p", "Release", "Beta", "Gamma");
 				Until(() => Rows(Table(d)) == "Release.Beta=exclude Release.Gamma=");
 				Click(d, "mOK");
-			}, out _);
-			Assert.Equal("exclude[Release.Beta]", bag);
+			});
+			Assert.Equal("Expression: exclude[Release.Beta]\n", output);
 		}
 
 		[Fact]
@@ -192,7 +174,8 @@ namespace Tests
 			mDisk.Project("p");
 			Set("p", "Default", "Print", "Web", "Screen");
 			Set("p", "Release", "Beta");
-			CatapultProject project = Load("p");
+			var project = new CatapultProject();
+			project.Load(new Url(mDisk.PathOf("p/p.flprj"), UrlParseOptions.None, UriKind.Absolute));
 			const string written = "include[default.print OR Default.Web], exclude[ Release.Beta ]";
 			UiThread.Run(() =>
 			{

@@ -1,12 +1,11 @@
-// Confirm Overwrite Documents, opened as the application opens it: which changed documents to keep.
+// Confirm Overwrite Documents, opened as the application opens it (the example's --confirm-overwrite): which changed
+// documents to keep.
 using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using TELTATRO.AppKit;
 using TELTATRO.CatapultProjectImportUserInterfaceKit;
-using TELTATRO.CatapultProjectKit;
-using TELTATRO.CoreKit;
 using Xunit;
 
 namespace Tests
@@ -17,27 +16,27 @@ namespace Tests
 
 		public void Dispose() => mDisk.Dispose();
 
-		static Url U(string path) => new Url(path, UrlParseOptions.None, UriKind.Absolute);
-
 		[Fact]
 		public void ListsPreviewsAndKeepsTheUncheckedDocuments()
 		{
-			var project = new CatapultProject();
-			project.Load(U(mDisk.Project("p")));
-			TELTATRO.AppKit.Application.Shared = new TELTATRO.AppKit.Application { PrimaryEditor = new ProjectEditor(project, new UrlList()) };
-			var docs = new UrlTimeStampList();
+			string project = mDisk.Project("p");
 			foreach (string file in new[] { "p/Content/T/a.htm", "p/Content/s.css" })
-				docs.Add(new UrlTimeStamp(U(mDisk.Write(file, "<p>" + file + "</p>"))));
+				mDisk.Write(file, "<p>" + file + "</p>");
 			File.SetLastWriteTime(mDisk.PathOf("p/Content/s.css"), new DateTime(2020, 1, 2, 3, 4, 5));
 
-			ConfirmDeleteDialog Run(Action<ConfirmDeleteDialog> act)
+			string Run(Action<ConfirmDeleteDialog> act)
 			{
-				var dialog = new ConfirmDeleteDialog { OutUrls = docs, ProjectRoot = project.BaseUrl };
-				UiThread.Run(() => { UiThread.When(act); dialog.Run(null); });
-				return dialog;
+				string output = null;
+				UiThread.Run(() =>
+				{
+					UiThread.When(act);
+					output = Projects.RunExample(out int exitCode, "--confirm-overwrite", project, mDisk.PathOf("p/Content/T/a.htm"), mDisk.PathOf("p/Content/s.css"));
+					output += exitCode;
+				});
+				return output;
 			}
 
-			ConfirmDeleteDialog ok = Run(d =>
+			string ok = Run(d =>
 			{
 				var table = (DataGridView)d.Controls.Find("mTable", true)[0];
 				var preview = (CustomWebBrowser)d.Controls.Find("mBrowser", true)[0];
@@ -57,8 +56,8 @@ namespace Tests
 				table.Rows[0].Cells["Overwrite"].Value = true;
 				((Button)d.AcceptButton).PerformClick();
 			});
-			Assert.Equal(new[] { "s.css" }, ok.FilesToKeep.Select(u => u.Name));
-			Assert.Empty(Run(d => ((Button)d.CancelButton).PerformClick()).FilesToKeep);
+			Assert.Equal("Keep " + mDisk.PathOf("p/Content/s.css") + "\n0", ok);
+			Assert.Equal("1", Run(d => ((Button)d.CancelButton).PerformClick()));
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Import Progress and Accept Imported Documents, as the wizard's ImporterController.ImportAsync runs them.
+// Import Progress and Accept Imported Documents, as the editor's re-import and the wizard's Finish run them.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -10,7 +10,6 @@ using TELTATRO.CatapultProjectImportUserInterfaceKit;
 using TELTATRO.CatapultProjectKit;
 using TELTATRO.CoreKit;
 using Xunit;
-using Application = TELTATRO.AppKit.Application;
 
 namespace Tests
 {
@@ -42,27 +41,30 @@ namespace Tests
 			}
 		}
 
-		// Imports as the wizard does; whens acts on the dialogs
+		// Re-imports a saved import file as the editor does (the example's --reimport-ui); whens acts on the dialogs
 		bool Import(Action whens, Action<CatapultImportCatapultProjectFile> setup = null)
 		{
-			bool result = false;
 			mDisk.Project("src");
 			mDisk.Project("dst");
+			var project = new CatapultProject();
+			project.Load(U("dst/dst.flprj"));
+			mDoc = new CatapultImportCatapultProjectFile(project) { Files = U("src/src.flprj").ToUrlList(), SourceUrl = U("dst/Project/Imports/src.flimpfl") };
+			setup?.Invoke(mDoc);
+			mDoc.Save();
+			int exitCode = 1;
 			UiThread.Run(() =>
 			{
-				var project = new CatapultProject();
-				project.Load(U("dst/dst.flprj"));
-				Application.Shared = new Application { PrimaryEditor = new ProjectEditor(project, new UrlList()) };
-				mDoc = new CatapultImportCatapultProjectFile(project) { Files = U("src/src.flprj").ToUrlList(), SourceUrl = U("dst/Project/Imports/src.flimpfl") };
-				setup?.Invoke(mDoc);
 				whens();
-				using (var owner = new Form())
-				{
-					owner.Show();
-					result = new ImporterController(owner) { ImportDocument = mDoc, Project = project }.ImportAsync().Result;
-				}
+				Projects.RunExample(out exitCode, "--reimport-ui", mDisk.PathOf("dst/dst.flprj"), mDoc.SourceUrl.ToFileSystemPath());
 			});
-			return result;
+			return exitCode == 0;
+		}
+
+		CatapultImportCatapultProjectFile Saved()
+		{
+			var saved = new CatapultImportCatapultProjectFile(mDoc.Project);
+			saved.Load(mDoc.SourceUrl);
+			return saved;
 		}
 
 		// The file's property file as a FIFO written by another process (Mono refuses a second handle on a file in use):
@@ -150,8 +152,7 @@ namespace Tests
 			Assert.Equal("source", File.ReadAllText(mDisk.PathOf("dst/Content/newer.htm")));
 			Assert.Equal("copy", File.ReadAllText(mDisk.PathOf("dst/Content/older.htm")));
 			Assert.False(mDisk.Exists("dst/Content/gone.htm"));
-			var saved = new CatapultImportCatapultProjectFile(mDoc.Project);
-			saved.Load(mDoc.SourceUrl);
+			CatapultImportCatapultProjectFile saved = Saved();
 			Assert.Equal(new IUrl[] { U("src/Content/older.htm") }, saved.SkippedSourceFiles);
 			Assert.Equal(2, saved.GeneratedFiles.Count);
 		}
@@ -172,7 +173,7 @@ namespace Tests
 
 			Assert.Equal(string.Join(Environment.NewLine, "Collecting projects...", "Collecting files from project: " + mDisk.PathOf("src/src.flprj"), "Aborted."), output);
 			Assert.False(Directory.Exists(mDisk.PathOf("dst/Content")));
-			Assert.False(File.Exists(mDoc.SourceUrl.ToFileSystemPath()));
+			Assert.Equal(default(DateTime), Saved().LastImport);
 		}
 
 		[Fact]
@@ -258,6 +259,44 @@ namespace Tests
 
 			Assert.Equal("The following files will be overwritten:\n\n" + string.Join("\n", Enumerable.Range(0, 10).Select(i => "n0" + i + ".htm"))
 				+ "\n1 more file(s)\n\nAre you sure you wish to continue?", confirm);
+		}
+	
+		[Fact]
+		public void FinishAgainAfterAFailureAndAfterCancelImports()
+		{
+			string src = mDisk.Project("src");
+			mDisk.Project("dst");
+			Process fifo = null;
+			var messages = new List<string>();
+			UiThread.Run(() =>
+			{
+				UiThread.When<ImportWizardDialog>(w =>
+				{
+					void Wizard(string text) => Get<Panel>(w, "mButtonPanel").Controls.OfType<Button>().First(b => b.Text == text).PerformClick();
+					Wizard("Next >");
+					File.Move(src, src + ".away");
+					Box(messages.Add);
+					UiThread.When<ImportProgressDialog>(d => Until(() => Get<Button>(d, "mSaveLog").Enabled, () => Click(d, "mCancel")));
+					Wizard("Finish");
+					File.Move(src + ".away", src);
+					fifo = Fifo("src/Content/a.htm");
+					UiThread.When<ImportProgressDialog>(d => Until(() => d.ProgressBar2.Maximum == 1, () =>
+					{
+						Click(d, "mCancel");
+						Release(fifo);
+						Until(() => Get<Button>(d, "mCancel").Text == "Close", () => Click(d, "mCancel"));
+					}));
+					Wizard("Finish");
+					fifo.WaitForExit();
+					File.Delete(mDisk.PathOf("src/Content/a.htm.props"));
+					UiThread.When<ResultDialog>(d => Click(d, "mOK"));
+					Wizard("Finish");
+				});
+				Assert.True(Example.Program.RunWizard(mDisk.PathOf("dst/dst.flprj"), src));
+			});
+
+			Assert.Contains("Missing import project: " + src, messages.Single());
+			Assert.True(mDisk.Exists("dst/Content/a.htm"));
 		}
 	}
 }

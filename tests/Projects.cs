@@ -1,4 +1,4 @@
-// Test helper: Catapult projects made on disk for a test, in a fresh temporary folder.
+// Test helper: Catapult projects made on disk for a test, in a fresh temporary folder, and the example run on them.
 using System;
 using System.IO;
 using Xunit;
@@ -36,6 +36,23 @@ namespace Tests
 		{
 			return Write(target + "/Project/Imports/" + source + ".flimpfl",
 				"<CatapultImportFile Source=\"" + PathOf(source + "/" + source + ".flprj") + "\" " + (attributes.Contains("IncludePattern") ? "" : "IncludePattern=\"*.*\" ") + attributes + " />");
+		}
+
+		// Runs the example with these arguments as a user does; returns what it printed
+		public static string RunExample(out int exitCode, params string[] args)
+		{
+			TextWriter console = Console.Out;
+			var output = new StringWriter();
+			Console.SetOut(output);
+			try
+			{
+				exitCode = Example.Program.Main(args);
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return output.ToString();
 		}
 
 		public void Dispose()

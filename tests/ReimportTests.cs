@@ -19,18 +19,7 @@ namespace Tests
 		{
 			string import = File.Exists(mDisk.PathOf("dst/Project/Imports/" + source + ".flimpfl"))
 				? mDisk.PathOf("dst/Project/Imports/" + source + ".flimpfl") : mDisk.ImportFile("dst", source, attributes);
-			TextWriter console = Console.Out;
-			var output = new StringWriter();
-			Console.SetOut(output);
-			try
-			{
-				mExitCode = Example.Program.Main(new[] { "--reimport", mDisk.PathOf("dst/dst.flprj"), import });
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			return output.ToString();
+			return Projects.RunExample(out mExitCode, "--reimport", mDisk.PathOf("dst/dst.flprj"), import);
 		}
 
 		CatapultImportCatapultProjectFile Saved(string source = "src")

@@ -1,5 +1,5 @@
 // Stand-in for the host application (TELTATRO.AppKit.Application) and its editor: the project open in the
-// editor, its recent projects, and the documents the editor was asked to open. The build has no editor.
+// editor, its recent projects, and the documents it opens (printed on the console). The build has no editor.
 // The application watches the current project's folder and tells the open dialogs of files changed on disk.
 using System;
 using System.IO;
@@ -89,10 +89,9 @@ namespace TELTATRO.AppKit
 		// The editor's main window; the cloud pane when it has one. None in this host.
 		public object MainRootEditor => null;
 
-		public UrlList OpenedDocuments { get; } = new UrlList();
-
 		public object GetCurrentProject() => mProject;
 		public IUrlList GetRecentProjects() => mRecentProjects;
-		public void OpenDocument(IUrl url) => OpenedDocuments.Add(url);
+		// Opening a document shows it to the author: here, a line on the console
+		public void OpenDocument(IUrl url) => Console.WriteLine("Opened " + url.ToFileSystemPath());
 	}
 }

@@ -46,9 +46,9 @@ namespace TELTATRO.CoreKit
 				throw new OperationCanceledException("Aborted.");
 		}
 
+		// Logging never throws: abort is checked by the progress calls and ThrowOnAborted
 		public void LogStandard(string format, params object[] args)
 		{
-			ThrowOnAborted();
 			Write(args == null || args.Length == 0 ? format : string.Format(format, args));
 		}
 

@@ -96,6 +96,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 
 		public override async Task<bool> ImportAsync()
 		{
+			Failed = false;
 			ExecContext.LogStandard(S.Get(1, "Importing source files..."));
 
 			if (mRunWithoutUI)
