@@ -47,6 +47,10 @@ namespace Tests
 			saved.Load(new Url(first, UrlParseOptions.None, UriKind.Absolute));
 			Assert.Equal(mDisk.PathOf("away/Remote.flprj"), saved.Files.ToString());
 			Assert.Equal("Content/a.htm", saved.CollectedSourceFiles.ToString());
+			// The second reused the clone and keeps its Source too
+			saved = new CatapultImportCatapultProjectFile(new CatapultProject());
+			saved.Load(new Url(second, UrlParseOptions.None, UriKind.Absolute));
+			Assert.Equal(mDisk.PathOf("away/Remote.flprj"), saved.Files.ToString());
 		}
 
 		[Fact]

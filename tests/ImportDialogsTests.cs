@@ -295,7 +295,7 @@ namespace Tests
 				Assert.True(Example.Program.RunWizard(mDisk.PathOf("dst/dst.flprj"), src));
 			});
 
-			Assert.Contains("Missing import project: " + src, messages.Single());
+			Assert.Equal("Project Importer (Internal Error): Missing import project: " + src, messages.Single());
 			Assert.True(mDisk.Exists("dst/Content/a.htm"));
 		}
 	}

@@ -114,14 +114,24 @@ namespace Tests
 		[Fact]
 		public void NextWithASourceThatIsNoFileShowsTheErrorAndStaysOnStart()
 		{
-			string dst = mDisk.Project("dst");
+			string dst = mDisk.Project("dst"), cloud = mDisk.Project("cloud", "5"), other = mDisk.Project("other");
+			Registry.Set("LastSourceFolder", mDisk.PathOf("cloud"));
 			var messages = new List<string>();
 			UiThread.Run(() =>
 			{
 				UiThread.When<ImportWizardDialog>(w =>
 				{
-					foreach (string source in new[] { "", "missing/none.flprj", mDisk.PathOf("none/none.flprj") })
+					foreach (string source in new[] { "", "missing/none.flprj", mDisk.PathOf("none/none.flprj"), "missing/none.flprj" })
 					{
+						if (messages.Count == 3)
+						{
+							// A cloud project picked, then another typed: the picked one's central id is not taken for
+							// the typed one, so a relative path is still checked after Back
+							PickSource(w, cloud, "cloud");
+							Find<TextBox>(w, "sync_attribute_Source").Text = other;
+							Click(w, "Next >");
+							Click(w, "< Back");
+						}
 						UiThread.When<UserAssistentBox>(box =>
 						{
 							messages.Add(box.Message);
@@ -135,8 +145,9 @@ namespace Tests
 				});
 				Assert.False(Example.Program.RunWizard(dst, null));
 			});
-			Assert.Equal(3, messages.Count);
+			Assert.Equal(4, messages.Count);
 			Assert.Contains("no path", messages[0]);
+			Assert.Equal(messages[1], messages[3]);
 			Assert.Contains(mDisk.PathOf("dst/Project/Imports/missing/none.flprj"), messages[1]);
 			Assert.Contains(mDisk.PathOf("none/none.flprj"), messages[2]);
 		}

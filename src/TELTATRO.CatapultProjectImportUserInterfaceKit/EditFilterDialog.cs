@@ -107,7 +107,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
             }
             string typeName = S.Get(26, "Some File(s)");
             StringList bits = new StringList(new StringList(p, ';', false).TryGetAt(0, ""), '.', false);
-            CatapultFile catFile = mProject.TryCreateFileForExtension(bits.TryGetAt(1, "ugly"));
+            CatapultFile catFile = mProject?.TryCreateFileForExtension(bits.TryGetAt(1, "ugly"));
             if (catFile != null) {
                 typeName = catFile.TypeName;
             }

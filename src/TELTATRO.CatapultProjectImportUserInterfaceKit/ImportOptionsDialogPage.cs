@@ -148,7 +148,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 				CatapultProject sourceProject = new CatapultProject();
 				Url sourceUrl = new Url(filespec, 0, UriKind.RelativeOrAbsolute);
 				Url absUrl = null;
-				if (sourceUrl.IsRelative)
+				if (sourceUrl.IsRelative && Project != null)
 				{
 					absUrl = sourceUrl.ToAbsolute(Project.ImportFileFolder);
 				}

@@ -162,9 +162,9 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 				if (window.DialogResult.GetValueOrDefault())
 				{
 					this.sync_attribute_Source.Text = model.SelectedProject.Name;
-				}
 
-				RootDialog.PropertyBag.SetProperty(new PropertyPath("attribute/CentralId"), model.SelectedProject.Id);
+					RootDialog.PropertyBag.SetProperty(new PropertyPath("attribute/CentralId"), model.SelectedProject.Id);
+				}
 				
 		}
 
@@ -206,7 +206,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 			{
 				if (RootDialog.PropertyBag.GetInt("attribute_CentralId", 0) <= 0)
 				{
-					Url absUrl = modelToReplace.ToAbsolute(Project.ImportFileFolder);
+					Url absUrl = Project != null ? modelToReplace.ToAbsolute(Project.ImportFileFolder) : modelToReplace;
 
 					pv.CheckExistFile = true;
 					if (!pv.TryValidateWithUI(absUrl.ToFileSystemPath()))
@@ -234,7 +234,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 		protected override void OnAcceptInput(EventArgs e)
 		{
 			// Set the Central ID
-			if (mSelectedFile != null)
+			if (mSelectedFile != null && mSelectedFile == this.sync_attribute_Source.Text.Trim())
 			{
 				XmlDocument xmlDoc = new XmlDocument();
 				XmlDocumentWrapper.Load(xmlDoc, new Url(mSelectedFile, 0, System.UriKind.RelativeOrAbsolute));

@@ -289,12 +289,12 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
                 set.Add(pair);
             }
 
-            if (updateCount >= limit)
+            if (updateCount > limit)
             {
                 updateCount -= limit;
                 updates.AddUnique(string.Format(S.Get(55, "{0} more file(s)"), updateCount));
             }
-            if (deleteCount >= limit)
+            if (deleteCount > limit)
             {
                 deleteCount -= limit;
                 deletes.AddUnique(string.Format(S.Get(55, "{0} more file(s)"), deleteCount));

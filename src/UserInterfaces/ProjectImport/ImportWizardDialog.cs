@@ -68,7 +68,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 			string source = RootDialog.PropertyBag.GetString("attribute_Source");
 			bool enableOk = false;
 			SaveToPropertyBag(RootDialog.PropertyBag);
-			enableOk = (!string.IsNullOrEmpty(source));
+			enableOk = (!string.IsNullOrEmpty(source)) && mImportFile != null;
 			EnableOkButton(enableOk);
 		}
 

@@ -90,7 +90,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 			_gitUsername = gitUsername;
 			_gitPassword = gitPassword;
 			_cloudInstance = cloudInstance;
-			CloudImports = cloudImports;
+			CloudImports = cloudImports ?? new Dictionary<long, IUrl>();
 			madCloudController = cloudController;
 		}
 
@@ -318,6 +318,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 				if (CatapultProject.ContentCentralId != null && !CatapultImportProjectFile.Files.First().DoesExist())
 				{
 					IUrl importFile = null;
+					originalImportFile = CatapultImportProjectFile.Files.First();
 					if (!CloudImports.TryGetValue(centralId.Value, out importFile))
 					{
 						_tempLocation = CatapultProject.LinkedProjectsFolder.AddFolder(centralId.Value.ToString());
@@ -326,7 +327,6 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 							Failed = true;
 							return;
 						}
-						originalImportFile = CatapultImportProjectFile.Files.First();
 
 						importFile = FileSystem.Shared.CollectFiles(_tempLocation, CatapultProject.FlareFilePatterns).First();
 						CloudImports.Add(centralId.Value, importFile);

@@ -170,7 +170,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 
 			try
 			{
-				Importer.ImportNowAsync().Wait();
+				Importer.ImportNowAsync().GetAwaiter().GetResult();
 			}
 			catch(Exception e)
 			{
