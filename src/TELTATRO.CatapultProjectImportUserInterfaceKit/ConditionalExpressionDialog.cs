@@ -89,10 +89,10 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
                 CatapultProject tProject = Project;
 
                 int tRow = mTable.Inner.SelectedCells[0].RowIndex;
-                string tSetTag, tToggleName;
-                CatapultProject.SplitLongConditionTag((string)mTable.Inner.Rows[tRow].Cells["Tag"].FormattedValue, out tSetTag, out tToggleName);
+                string tSetName, tTagName;
+                CatapultProject.SplitLongConditionTag((string)mTable.Inner.Rows[tRow].Cells["Tag"].FormattedValue, out tSetName, out tTagName);
 
-                Url tDocUrl = tProject.GetConditionTagSetUrl(tSetTag);
+                Url tDocUrl = tProject.GetConditionTagSetUrl(tSetName);
 
                 Command cOpen = new FileOpenThisFileCommand();
                 cOpen.DefaultArgument = tDocUrl;

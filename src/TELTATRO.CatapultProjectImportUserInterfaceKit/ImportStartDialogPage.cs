@@ -192,8 +192,8 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 			pv.CheckExistFile = false;
 			pv.CheckExistFolder = false;
 
-			Url modelToReplace = Url.TryCreate(this.sync_attribute_Source.Text.Trim());
-			if (modelToReplace == null)
+			Url sourceUrl = Url.TryCreate(this.sync_attribute_Source.Text.Trim());
+			if (sourceUrl == null)
 			{
 				pv.TryValidateWithUI(this.sync_attribute_Source.Text.Trim());
 
@@ -202,11 +202,11 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 				return;
 			}
 
-			if (modelToReplace.IsRelative)
+			if (sourceUrl.IsRelative)
 			{
 				if (RootDialog.PropertyBag.GetInt("attribute_CentralId", 0) <= 0)
 				{
-					Url absUrl = Project != null ? modelToReplace.ToAbsolute(Project.ImportFileFolder) : modelToReplace;
+					Url absUrl = Project != null ? sourceUrl.ToAbsolute(Project.ImportFileFolder) : sourceUrl;
 
 					pv.CheckExistFile = true;
 					if (!pv.TryValidateWithUI(absUrl.ToFileSystemPath()))

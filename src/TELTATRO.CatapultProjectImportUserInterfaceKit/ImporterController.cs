@@ -147,9 +147,9 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
                     mDeleteFiles = dialog.DeleteUrls;
 
                     mInputFiles = new UrlList();
-                    foreach (var tsList in mOutputFiles)
+                    foreach (var timeStamp in mOutputFiles)
                     {
-                        mInputFiles.Add(tsList.Url.Tag as Url);
+                        mInputFiles.Add(timeStamp.Url.Tag as Url);
                     }
 
                     mSkippedInputFiles = dialog.ExcludedSourceUrls;
@@ -265,9 +265,9 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 			if (!CopyFiles(console))
 				return false;
 
-			foreach (var tsList in mOutputFiles)
+			foreach (var timeStamp in mOutputFiles)
 			{
-				CatapultImportProjectFile.GeneratedFiles.AddUnique(tsList.Url);
+				CatapultImportProjectFile.GeneratedFiles.AddUnique(timeStamp.Url);
 				console?.IncProgress(1);
 			}
 
@@ -425,9 +425,9 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 
 					// Replace will mess up model tree, use custom clone + tree behavior
 					var clonedUrl = url.ToReplacedPrefix(project.BaseUrl, CatapultProject.BaseUrl).ToUrl();
-					var files = project.TryGetAllConditionsForFile(url);
-					var excludeCond = conditionApplyer.Exclude(files, false);
-					var isUntaggedFile = CatapultImportProjectFile.AutoExcludeNonTaggedFiles && (files == null || files.Count == 0);
+					var conditions = project.TryGetAllConditionsForFile(url);
+					var excludeCond = conditionApplyer.Exclude(conditions, false);
+					var isUntaggedFile = CatapultImportProjectFile.AutoExcludeNonTaggedFiles && (conditions == null || conditions.Count == 0);
 					var generatedFiles = new HashSet<IUrl>(CatapultImportProjectFile.GeneratedFiles.Select(ts => ts.Url));
 					var deleteUnreferenced = CatapultImportProjectFile.DeleteUnreferenced && (!fileSystem.Include(url.ToFileSystemPath()) || excludeCond || isUntaggedFile);
 					if (!url.DoesFileExist() && (!CatapultImportProjectFile.DeleteStale && !deleteUnreferenced || !clonedUrl.DoesFileExist()))
@@ -564,11 +564,11 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 				// Images also copy their source props
 				if (url.HasExtensionIn(FileExtensions.Image))
 				{
-					var url0 = FileSystem.Shared.GetFilePropertyFile(url);
-					if (url0 != null && url0.DoesFileExist())
+					var propertyFile = FileSystem.Shared.GetFilePropertyFile(url);
+					if (propertyFile != null && propertyFile.DoesFileExist())
 					{
-						var url2 = clonedUrl.ToFolder().AddFile(url0.GetFileNameAndExtension());
-						FileSystem.Shared.CopyFile(url0, url2);
+						var clonedPropertyFile = clonedUrl.ToFolder().AddFile(propertyFile.GetFileNameAndExtension());
+						FileSystem.Shared.CopyFile(propertyFile, clonedPropertyFile);
 					}
 				}
 

@@ -221,9 +221,9 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
             foreach (DataGridViewRow row in checkedRows)
             {
                 var pair = row.Tag as UrlTimeStamp;
-                var pairb = pair.Url.Tag as Url;
+                var source = pair.Url.Tag as Url;
 
-                if (pairb.DoesFileExist() && !DeleteUnreferencedUrls.Contains(pairb))
+                if (source.DoesFileExist() && !DeleteUnreferencedUrls.Contains(source))
                 {
                     set.Add(pair);
                 }
@@ -262,11 +262,11 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
             foreach (DataGridViewRow row in checkedRows)
             {
                 var pair = row.Tag as UrlTimeStamp;
-                var pairb = pair.Url.Tag as Url;
+                var source = pair.Url.Tag as Url;
 
                 if (!string.IsNullOrEmpty(row.Cells["Status"].Value as string))
                 {
-                    if (pairb.DoesFileExist() && !DeleteUnreferencedUrls.Contains(pairb))
+                    if (source.DoesFileExist() && !DeleteUnreferencedUrls.Contains(source))
                     {
                         if (updateCount < limit)
                         {
