@@ -146,7 +146,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 				}
 
 				CatapultProject sourceProject = new CatapultProject();
-				Url sourceUrl = new Url(filespec, 0, UriKind.RelativeOrAbsolute);
+				Url sourceUrl = new Url(filespec, UrlParseOptions.None, UriKind.RelativeOrAbsolute);
 				Url absUrl = null;
 				if (sourceUrl.IsRelative && Project != null)
 				{
@@ -180,7 +180,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 					d.PropertyBag = RootDialog.PropertyBag;
 					
 					//Set the custom condition tag provider
-					d.Provider = sourceProject as IConditionTagProvider;
+					d.Provider = sourceProject;
 
 					if (d.Run(this) == DialogResult.Cancel)
 						return true;

@@ -114,7 +114,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 					string lastFolder = Registry.GetString("LastSourceFolder", null);
 					Url urlLastFolder;
 					if (lastFolder != null)
-						urlLastFolder = new Url(lastFolder, 0, System.UriKind.RelativeOrAbsolute);
+						urlLastFolder = new Url(lastFolder, UrlParseOptions.None, System.UriKind.RelativeOrAbsolute);
 					else
 						urlLastFolder = null;
 					if (urlLastFolder != null
@@ -134,7 +134,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 
 						mSelectedFile = ofd.FileName;
 
-                        string s = new Url(ofd.FileName, 0, System.UriKind.RelativeOrAbsolute).ToFolderPath();
+                        string s = new Url(ofd.FileName, UrlParseOptions.None, System.UriKind.RelativeOrAbsolute).ToFolderPath();
 						Registry.Set("LastSourceFolder", s);
 
                         RootDialog.UpdateUITree(mPickSource);
@@ -237,7 +237,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 			if (mSelectedFile != null && mSelectedFile == this.sync_attribute_Source.Text.Trim())
 			{
 				XmlDocument xmlDoc = new XmlDocument();
-				XmlDocumentWrapper.Load(xmlDoc, new Url(mSelectedFile, 0, System.UriKind.RelativeOrAbsolute));
+				XmlDocumentWrapper.Load(xmlDoc, new Url(mSelectedFile, UrlParseOptions.None, System.UriKind.RelativeOrAbsolute));
 				string centralId = XmlNodeWrapper.GetAttributeString(xmlDoc.DocumentElement, "TorbeTraCentralId", null, true);
 				if (centralId != null)
 				{

@@ -141,12 +141,9 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 		{
 			FileSystem fileSystem = FileSystem.Shared;
 
-			Url[] orderedAmongTargets = new Url[]
-			{
-				new Url(targetFolder, CatapultProject.ProjectDataFolderName + Path.DirectorySeparatorChar + CatapultImportFile.TypeFolder)
-			};
+			Url importFolder = new Url(targetFolder, CatapultProject.ProjectDataFolderName + Path.DirectorySeparatorChar + CatapultImportFile.TypeFolder);
 
-			UrlList alreadyImportedImportFiles = fileSystem.CollectFiles(orderedAmongTargets[0], CatapultImportFile.FilePatterns, FileTreeOperation.FilesInDirectory, HiddenAttributeOperation.Skip);
+			UrlList alreadyImportedImportFiles = fileSystem.CollectFiles(importFolder, CatapultImportFile.FilePatterns, FileTreeOperation.FilesInDirectory, HiddenAttributeOperation.Skip);
 			
 
 			if (alreadyImportedImportFiles.ToFileNameAndExtensionStringList().Contains(first.GetFileNameAndExtension()))
@@ -154,7 +151,7 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 				first = fileSystem.GenerateUniqueUrl(alreadyImportedImportFiles.FindFileName(first.GetFileNameAndExtension()));
 			}
 
-			return orderedAmongTargets[0].AddFile(first.Name);
+			return importFolder.AddFile(first.Name);
 		}
 	}
 }

@@ -248,7 +248,6 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
 
         protected override void OnValidateInput(System.ComponentModel.CancelEventArgs e)
         {
-            var set = new UrlTimeStampList();
             var checkedRows = mTable.GetCheckedRows("Update");
             int updateCount = 0;
             int deleteCount = 0;
@@ -286,7 +285,6 @@ namespace TELTATRO.CatapultProjectImportUserInterfaceKit
                     }
                 }
 
-                set.Add(pair);
             }
 
             if (updateCount > limit)
